@@ -1,0 +1,8 @@
+using Microsoft.AspNetCore.Components;
+
+namespace CustomerCalculator.Client.Shared
+{
+    public partial class CookieConfirmation : ComponentBase
+    {
+    }
+}
