@@ -1,0 +1,7 @@
+namespace CustomerCalculator.Shared
+{
+    public class TermType
+    {
+        public int Term { get; set; }
+    }
+}

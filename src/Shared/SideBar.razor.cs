@@ -1,0 +1,11 @@
+using CustomerCalculator.Shared;
+using Microsoft.AspNetCore.Components;
+
+namespace CustomerCalculator.Client.Shared
+{
+    public partial class SideBar : ComponentBase
+    {
+        [CascadingParameter]
+        public CalculatorSettings CalculatorSettings { get; set; }
+    }
+}
