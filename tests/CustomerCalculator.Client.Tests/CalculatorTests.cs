@@ -69,6 +69,16 @@ namespace CustomerCalculator.Client.Tests
             return cut;
         }
 
+        private static void SubmitQuote(IRenderedComponent<Index> cut, string salesRepId)
+        {
+            cut.FindAll(".form-step-content input")[1].Change("Acme Buyer LLC");
+            cut.FindAll(".form-step-content input")[2].Change("buyer@example.com");
+            cut.FindAll(".form-step-content input")[3].Change("Pat Buyer");
+            cut.FindAll(".form-step-content input")[4].Change("555-0100");
+            cut.Find("select").Change(salesRepId);
+            cut.Find(".quoteBtn button").Closest("form").Submit();
+        }
+
         private string[] Terms(IRenderedComponent<Index> cut) =>
             cut.FindAll(".term-options li").Select(li => li.TextContent.Trim()).ToArray();
 
@@ -175,7 +185,7 @@ namespace CustomerCalculator.Client.Tests
             cut.FindAll(".term-options a")[0].Click();
 
             Assert.Equal(new[] { "term-on", "", "" }, cut.FindAll(".term-options li").Select(li => li.ClassName ?? ""));
-            Submit(cut, "11");
+            SubmitQuote(cut, "11");
             cut.WaitForAssertion(() => Assert.Contains("\"term\":24", requests.Last().Body));
         }
 
@@ -214,22 +224,12 @@ namespace CustomerCalculator.Client.Tests
             cut.WaitForAssertion(() => Assert.Equal("Unknown vendor.", cut.Find(".finance-amount .validation-message").TextContent));
         }
 
-        private static void Submit(IRenderedComponent<Index> cut, string salesRepId)
-        {
-            cut.FindAll(".form-step-content input")[1].Change("Acme Buyer LLC");
-            cut.FindAll(".form-step-content input")[2].Change("buyer@example.com");
-            cut.FindAll(".form-step-content input")[3].Change("Pat Buyer");
-            cut.FindAll(".form-step-content input")[4].Change("555-0100");
-            cut.Find("select").Change(salesRepId);
-            cut.Find(".quoteBtn button").Closest("form").Submit();
-        }
-
         [Fact]
         public void EmailQuote_SendsTheFilledQuoteAndThanks()
         {
             var cut = CalculatedQuote();
 
-            Submit(cut, "11");
+            SubmitQuote(cut, "11");
 
             cut.WaitForAssertion(() => Assert.NotNull(cut.Find("#successSpan")));
             var (path, body) = requests.Last();
@@ -260,7 +260,7 @@ namespace CustomerCalculator.Client.Tests
             answers["/api/CustomerCalculator/SendQuote"] = (HttpStatusCode.BadRequest, "An email address is required.");
             var cut = CalculatedQuote();
 
-            Submit(cut, "0");
+            SubmitQuote(cut, "0");
 
             cut.WaitForAssertion(() => Assert.Equal("/api/CustomerCalculator/SendQuote", requests.Last().Path));
             Assert.Empty(cut.FindAll("#successSpan"));
