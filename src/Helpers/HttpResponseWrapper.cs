@@ -2,15 +2,14 @@ namespace CustomerCalculator.Client.Helpers
 {
     public class HttpResponseWrapper<T>
     {
-        public HttpResponseWrapper(T response, bool success, HttpResponseMessage httpResponseMessage)
+        public HttpResponseWrapper(T response, HttpResponseMessage httpResponseMessage)
         {
             Response = response;
-            Success = success;
             HttpResponseMessage = httpResponseMessage;
         }
 
         public T Response { get; }
-        public bool Success { get; }
+        public bool Success => HttpResponseMessage.IsSuccessStatusCode;
         public HttpResponseMessage HttpResponseMessage { get; }
 
         public async Task<string> GetBody()

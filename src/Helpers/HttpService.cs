@@ -19,14 +19,14 @@ namespace CustomerCalculator.Client.Helpers
         public async Task<HttpResponseWrapper<object>> Post<T>(string url, T data)
         {
             var response = await httpClient.PostAsJsonAsync(url, data);
-            return new HttpResponseWrapper<object>(null, response.IsSuccessStatusCode, response);
+            return new HttpResponseWrapper<object>(null, response);
         }
 
         public async Task<HttpResponseWrapper<TResponse>> Post<T, TResponse>(string url, T data)
         {
             var response = await httpClient.PostAsJsonAsync(url, data);
             var result = response.IsSuccessStatusCode ? await response.Content.ReadFromJsonAsync<TResponse>() : default;
-            return new HttpResponseWrapper<TResponse>(result, response.IsSuccessStatusCode, response);
+            return new HttpResponseWrapper<TResponse>(result, response);
         }
     }
 }
