@@ -94,9 +94,9 @@ namespace CustomerCalculator.Client.Shared
                 builder.OpenElement(4, "h2");
                 builder.AddAttribute(5, "class", "max-amt-exceeded");
                 builder.AddContent(6, "In order to craft a financing solution that completely satisfies your requirements, we do not generate automated pricing for dollar amounts over ");
-                // In the over-limit branch the entered amount appears in the message, formatted as
-                // currency.
-                builder.AddContent(7, Model.FinanceAmount.GetValueOrDefault().ToString("C"));
+                // In the over-limit branch the vendor's maximum amount appears in the message,
+                // formatted as currency.
+                builder.AddContent(7, CalculatorSettings?.MaximumAmount.GetValueOrDefault().ToString("C"));
                 builder.AddContent(8, ".  Instead, we would like to talk with you to discuss how our financing can best meet your needs.  Please enter your contact information below and press the Submit button.");
                 builder.CloseElement();
             }

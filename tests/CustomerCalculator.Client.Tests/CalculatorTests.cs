@@ -196,7 +196,7 @@ namespace CustomerCalculator.Client.Tests
 
             Calculate(cut, "300000");
 
-            cut.WaitForAssertion(() => Assert.Contains("dollar amounts over $300,000.00", cut.Find(".max-amt-exceeded").TextContent));
+            cut.WaitForAssertion(() => Assert.Contains("dollar amounts over $250,000.00", cut.Find(".max-amt-exceeded").TextContent));
             Assert.Single(requests);
         }
 
