@@ -21,9 +21,9 @@ namespace CustomerCalculator.Client.Repository
         {
             // A GUID takes precedence over the code when both are given; e.g.
             // "api/CustomerCalculator/LookupVendorGuid/{guid}".
-            var result = url + (primary == null ? $"/LookupVendorCode/{code}" : $"/LookupVendorGuid/{primary}");
+            var requestUrl = url + (primary == null ? $"/LookupVendorCode/{code}" : $"/LookupVendorGuid/{primary}");
 
-            return await httpService.GetHttpGetResponseAsync<CalculatorSettings>(result);
+            return await httpService.GetHttpGetResponseAsync<CalculatorSettings>(requestUrl);
         }
 
         public async Task<List<CalculationResult>> Calculate(FinanceAmountViewModel financeAmount)
