@@ -28,7 +28,7 @@ namespace CustomerCalculator.Client.Repository
 
         public async Task<List<CalculationResult>> Calculate(FinanceAmountViewModel financeAmount)
         {
-            var responseHttp = await httpService.Post<FinanceAmountViewModel, List<CalculationResult>>($"api/CustomerCalculator/Calculate", financeAmount);
+            var responseHttp = await httpService.Post<FinanceAmountViewModel, List<CalculationResult>>(url + "/Calculate", financeAmount);
             // A failed response is raised as an exception carrying the server's body text, so
             // callers must catch it.
             if (!responseHttp.Success)
@@ -44,7 +44,7 @@ namespace CustomerCalculator.Client.Repository
         public async Task SendQuote(FinanceQuoteViewModel financeQuote)
         {
             // Only success is checked; no response body is read.
-            var responseHttp = await httpService.Post($"api/CustomerCalculator/SendQuote", financeQuote);
+            var responseHttp = await httpService.Post(url + "/SendQuote", financeQuote);
             if (!responseHttp.Success)
             {
                 var errorBody = await responseHttp.GetBody();
