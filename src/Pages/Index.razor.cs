@@ -4,7 +4,6 @@ using CustomerCalculator.Client.Repository.Interfaces;
 using CustomerCalculator.Shared;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Logging;
-using Microsoft.Extensions.Options;
 using ViewModels = CustomerCalculator.Shared.ViewModels;
 
 namespace CustomerCalculator.Client.Pages
